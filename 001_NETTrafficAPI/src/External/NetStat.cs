@@ -1,0 +1,140 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using System.Collections;
+using System.Timers;
+using NET_Traffic_API.Communication;
+
+namespace NET_Traffic_API.External
+{
+	/// <summary>
+	/// Determines and holds the netstat information.
+	/// </summary>
+	public class NetStat
+	{
+		/// <summary>
+		/// Never assigned in the shown code, so Stop reaches it only if it is set elsewhere.
+		/// </summary>
+		private System.Timers.Timer timer;
+		private int errorRate;
+		private string ipc = "";
+
+		private Hashtable portCache = new Hashtable();
+
+		/// <summary>
+		/// A failure on the first netstat run is retried once after half a second; a second failure
+		/// leaves the constructor.
+		/// </summary>
+		public NetStat()
+		{
+            try
+            {
+                getIpConfig();
+            }
+            catch (Exception)
+            {
+                Thread.Sleep(500);
+                getIpConfig();
+            }
+		}
+
+		public void Stop(){
+			timer.Stop();
+		}
+
+		private void getIpConfig()
+		{
+			// The lock is taken on the old string, but the field is then replaced, so later
+			// lockers may lock a different object.
+			lock(ipc){
+				ipc = "";
+				Process proc = new Process();
+				proc.StartInfo.CreateNoWindow = true;
+				proc.StartInfo.FileName = "netstat";
+				proc.StartInfo.Arguments = "-b";
+				proc.StartInfo.UseShellExecute = false;
+				proc.StartInfo.RedirectStandardOutput = true;
+				proc.Start();
+				proc.PriorityClass = ProcessPriorityClass.High;
+				try
+				{
+					while (true)
+					{
+						// Peek returns a negative value when no character is ready yet, so reading
+						// can stop before netstat has written everything.
+						int res = proc.StandardOutput.Peek();
+						if (res < 0)
+							break;
+						string line = proc.StandardOutput.ReadLine();
+						ipc += line + "\n";
+
+					}
+				}
+				catch { }
+			}
+			Log.Write("NetStat", "Executed application detection routine", false);
+		}
+
+		/// <summary>
+		/// Finds the name of the application that uses the specified port.
+		/// </summary>
+		/// <param name="port">identification for the application.</param>
+		/// <param name="port2">alternative identification for the application.</param>
+		/// <returns>a string containing the name.</returns>
+		public string FindApplication(string port, string port2){
+			// After more than 15 misses in a row the netstat output is captured again and the
+			// counter reset.
+			if(errorRate > 15){
+				getIpConfig();
+				errorRate = 0;
+			}
+			// Cached answers reset the miss counter and skip the text search.
+			if(portCache.ContainsKey(port)){
+				errorRate = 0;
+				return (string)portCache[port];
+			}
+			if(portCache.ContainsKey(port2)){
+				errorRate = 0;
+				return (string)portCache[port2];
+			}
+			try
+			{
+				string app = null;
+				lock(ipc){
+					int exe = ipc.IndexOf(port);
+					if (exe < 0){
+						exe = ipc.IndexOf(port2);
+						if (exe < 0){
+							errorRate++;
+							return null;
+						}
+					}
+
+					int end = 0;
+					// The application name is the first bracketed text after the port match, e.g.
+					// "[app.exe]".
+					int l = ipc.IndexOf("[", exe);
+					if(l > 0){
+						end = ipc.IndexOf("]", exe);
+					}
+					// A colon before the bracket is treated as a miss.
+					int se = ipc.IndexOf(":", l);
+					if(se > 0 && se < l){
+						errorRate++;
+						return null;
+					}
+
+					app = ipc.Substring(l+1, end-(l+1));
+					// Only the first key is cached, even when the match came from port2; adding a
+					// key already present throws and is caught as a miss.
+					portCache.Add(port, app);
+					errorRate = 0;
+				}
+				return app;
+			}
+			catch { }
+			errorRate++;
+			return null;
+		}
+	} //-------------------- 	CLASS : NetStat END ----------------------------
+}
