@@ -60,12 +60,10 @@ namespace NET_Traffic_API.External
 				{
 					while (true)
 					{
-						// Peek returns a negative value when no character is ready yet, so reading
-						// can stop before netstat has written everything.
-						int res = proc.StandardOutput.Peek();
-						if (res < 0)
-							break;
+						// A null line from ReadLine ends the loop, once netstat has closed its output.
 						string line = proc.StandardOutput.ReadLine();
+						if (line == null)
+							break;
 						ipc += line + "\n";
 
 					}

@@ -451,9 +451,9 @@ namespace NET_Traffic_API.Monitors
 						destination_port = *( (short *) (&fixed_buf[(int)(e.HeaderLength + 2)]));
 					}
 
-					//store the ports into this byte array
-					e.OriginationPort = IPAddress.NetworkToHostOrder((short)origination_port);
-					e.DestinationPort = IPAddress.NetworkToHostOrder((short)destination_port);
+					//store the ports, unsigned: 0 to 65535
+					e.OriginationPort = (ushort)IPAddress.NetworkToHostOrder((short)origination_port);
+					e.DestinationPort = (ushort)IPAddress.NetworkToHostOrder((short)destination_port);
 
 					e.PacketLength = (uint)len;
 					e.MessageLength = (uint)len - e.HeaderLength;
