@@ -50,4 +50,28 @@ namespace Tests
 			return titles;
 		}
 	}
+
+	/// <summary>
+	/// Reaches a form's controls and handlers as its own code does.
+	/// </summary>
+	public static class Inside
+	{
+		const System.Reflection.BindingFlags All = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance;
+
+		public static T Get<T>(object o, string field)
+		{
+			return (T)o.GetType().GetField(field, All).GetValue(o);
+		}
+
+		public static void Set(object o, string field, object value)
+		{
+			o.GetType().GetField(field, All).SetValue(o, value);
+		}
+
+		public static object Call(object o, string method, params object[] args)
+		{
+			if (method.EndsWith("_Click") && args.Length == 0) args = new object[] { null, EventArgs.Empty };
+			return o.GetType().GetMethod(method, All).Invoke(o, args);
+		}
+	}
 }
