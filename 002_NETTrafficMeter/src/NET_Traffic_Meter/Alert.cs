@@ -98,12 +98,8 @@ namespace NET_Traffic_Meter
 		public bool mustBeDisplayed(Settings sets, History hist)
 		{
 			if (!this.active) return false;
-			if (endTime!=0)
-			{
-				// This check is the reverse of AlertStillValid: while a nonzero endTime lies in
-				// the future, the alert is suppressed.
-				if (endTime>=DateTime.Now.Ticks) return false;
-			}
+			// An alert whose end time has passed no longer fires.
+			if (!AlertStillValid()) return false;
 
 			DayHistory d;
 			// For monthly and weekly alerts the days of that period are summed into a fresh
@@ -151,12 +147,11 @@ namespace NET_Traffic_Meter
 					if (d.download<this.borderLimit) return true;
 					break;
 				case "TotalBigger":
-					// Both total cases add the period's upload to today's download only, so they
-					// are not period totals.
-					if (d.upload+hist.historyGetToday().download>=this.borderLimit) return true;
+					// Both total cases compare the period's upload and download together.
+					if (d.getTotal()>=this.borderLimit) return true;
 					break;
 				case "TotalSmaller":
-					if (d.upload+hist.historyGetToday().download<this.borderLimit) return true;
+					if (d.getTotal()<this.borderLimit) return true;
 					break;
 				case "TimeBigger":
 					if (d.timeConnected>=this.borderLimit) return true;

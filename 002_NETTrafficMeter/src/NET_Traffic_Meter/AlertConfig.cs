@@ -776,9 +776,11 @@ namespace NET_Traffic_Meter
                         selected.audioFile = Application.StartupPath + @"\Alert.wav";
                     }
                     txFile.Text = selected.audioFile;
-                    // A tick count outside the DateTimePicker's MinDate..MaxDate range throws here
-                    // and sends the alert to the catch block.
-                    dtExpires.Value = new DateTime(selected.endTime);
+                    // An endTime of 0 never expires; any other tick count outside the
+                    // DateTimePicker's MinDate..MaxDate range throws here and sends the alert to
+                    // the catch block.
+                    cbExpires.Checked = selected.endTime != 0;
+                    if (selected.endTime != 0) dtExpires.Value = new DateTime(selected.endTime);
                     txMessage.Text = selected.messageComments;
                     cbAudio.Checked = selected.playAudio;
                     cbMessage.Checked = selected.showMessage;
@@ -841,7 +843,6 @@ namespace NET_Traffic_Meter
             // The number comes from the count, so it can repeat a name that is already in the
             // list.
             selected.name = "Alert " + (cbEvent.Items.Count + 1);
-            selected.endTime = DateTime.Today.Ticks;
             // This matches the designer default, where Monthly is the checked radio button.
             selected.monthly = true;
             alerts.Add(selected);
@@ -946,7 +947,7 @@ namespace NET_Traffic_Meter
                 }
                 selected.active = cbActive.Checked;
                 selected.audioFile = txFile.Text;
-                selected.endTime = dtExpires.Value.Ticks;
+                selected.endTime = cbExpires.Checked ? dtExpires.Value.Ticks : 0;
                 selected.messageComments = txMessage.Text;
                 selected.playAudio = cbAudio.Checked;
                 selected.showMessage = cbMessage.Checked;
