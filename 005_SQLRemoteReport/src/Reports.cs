@@ -8,6 +8,7 @@ namespace SQL_Remote_Report
 	using System.Windows.Forms;
     using System.IO;
     using System.Drawing.PieChart;
+    using NET_Traffic_Meter;
 
 	/// <summary>
 	/// The statistics window: Today, Daily, Weekly, Monthly, Volume and Port usage tabs. They are
@@ -1815,7 +1816,7 @@ namespace SQL_Remote_Report
             txt += "Volume\n";
             // The available amount treats limitGetFree as a fraction of limitSize and is shown in
             // MB of 1024 × 1024 bytes.
-            txt = "" + txt + "Used volume;" + Math.Round(hist.limitGetFree(stat), 1) + "%";
+            txt = "" + txt + "Used volume;" + Math.Round(hist.limitGetFree(stat) * 100, 1) + "%";
             txt = "" + txt + "\nVolume available;" + Math.Round(((stat.limitSize - (hist.limitGetFree(stat) * stat.limitSize)) / 1024 / 1024), 2) + " MB";
             txt = "" + txt + "\nTotal volume;" + Math.Round((stat.limitSize / 1024d / 1024d), 2) + " MB";
 
@@ -1953,7 +1954,7 @@ namespace SQL_Remote_Report
             rtf.SelectionFont = new Font("Verdana", 14, FontStyle.Regular, GraphicsUnit.Point);
             rtf.SelectedText = "Volume\n";
             rtf.SelectionFont = new Font("Verdana", 10, FontStyle.Regular, GraphicsUnit.Point);
-            rtf.SelectedText = "Used volume: " + Math.Round(hist.limitGetFree(stat), 1) + "%";
+            rtf.SelectedText = "Used volume: " + Math.Round(hist.limitGetFree(stat) * 100, 1) + "%";
             rtf.SelectedText = "\nVolume available: " + Math.Round(((stat.limitSize - (hist.limitGetFree(stat) * stat.limitSize)) / 1024 / 1024), 2) + " MB";
             rtf.SelectedText = "\nTotal volume: " + Math.Round((stat.limitSize / 1024d / 1024d), 2) + " MB";
 
@@ -2060,7 +2061,7 @@ namespace SQL_Remote_Report
 		#region button5_Click
 		private void button5_Click(object sender, System.EventArgs e)
         {
-            Chart chart = new Chart((DataTable)ugWeekly.DataSource, "Weekly statistics graphic");
+            Chart chart = new Chart((DataTable)ugWeekly.DataSource, "Weekly statistics graphic", new GraphColors());
             AddOwnedForm(chart);
             chart.Show();
         }
@@ -2069,7 +2070,7 @@ namespace SQL_Remote_Report
 		#region button6_Click
 		private void button6_Click(object sender, System.EventArgs e)
         {
-            Chart chart = new Chart((DataTable)ugMonthly.DataSource, "Monthly statistics graphic");
+            Chart chart = new Chart((DataTable)ugMonthly.DataSource, "Monthly statistics graphic", new GraphColors());
             AddOwnedForm(chart);
             chart.Show();
         }
@@ -2078,7 +2079,7 @@ namespace SQL_Remote_Report
 		#region button7_Click
 		private void button7_Click(object sender, System.EventArgs e)
         {
-            Chart chart = new Chart((DataTable)ugDaily.DataSource, "Daily statistics graphic");
+            Chart chart = new Chart((DataTable)ugDaily.DataSource, "Daily statistics graphic", new GraphColors());
             AddOwnedForm(chart);
             chart.Show();
         }
