@@ -12,12 +12,12 @@ namespace Tests
 	{
 		public const string Connection = "Server=localhost;Database=ntm;User ID=ntm;Password=ntm";
 
-		public static void WriteSettings(string server)
+		internal static void WriteSettings(string server)
 		{
 			File.WriteAllText(Form1.SettingsFile, "<SQLLiveUpdate><type>MySQL</type><server>" + server + "</server><database>ntm</database><user>ntm</user><password>ntm</password><interval>5</interval></SQLLiveUpdate>");
 		}
 
-		public static object Query(string sql)
+		internal static object Query(string sql)
 		{
 			using (MySqlConnection con = new MySqlConnection(Connection))
 			{

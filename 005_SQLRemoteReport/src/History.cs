@@ -115,19 +115,9 @@ namespace SQL_Remote_Report
 		/// </summary>
 		private ArrayList limitGetPeriod(Statistics stats)
 		{
-			DateTime today = DateTime.Today;
-			DateTime start;
-			if (stats.limitType == "Month")
-			{
-				start = new DateTime(today.Year, today.Month, 1).AddDays(stats.volumeDayStart - 1);
-				if (start > today) start = start.AddMonths(-1);
-			}
-			else if (stats.limitType == "Week")
-			{
-				start = today.AddDays(-6);
-			}
-			else return new ArrayList();
-			return historyGetRange(start, today.AddDays(1));
+			DateTime? start = NET_Traffic_Meter.History.limitGetStart(stats.limitType, stats.volumeDayStart);
+			if (start == null) return new ArrayList();
+			return historyGetRange(start.Value, DateTime.Today.AddDays(1));
 		}
 
 		/// <summary>

@@ -86,21 +86,11 @@ namespace NET_Traffic_Meter
 		/// </summary>
 		public double limitGetFree(Statistics stats)
 		{
-			DateTime today = DateTime.Today;
-			DateTime start;
-			if (stats.limitType == "Month")
-			{
-				start = new DateTime(today.Year, today.Month, 1).AddDays(stats.volumeDayStart - 1);
-				if (start > today) start = start.AddMonths(-1);
-			}
-			else if (stats.limitType == "Week")
-			{
-				start = today.AddDays(-6);
-			}
-			else return 0;
+			DateTime? start = limitGetStart(stats.limitType, stats.volumeDayStart);
+			if (start == null) return 0;
 
 			double used = 0;
-			foreach (DayHistory d in historyGetRange(start, today.AddDays(1)))
+			foreach (DayHistory d in historyGetRange(start.Value, DateTime.Today.AddDays(1)))
 			{
 				double total = stats.countDownloadOnly ? d.download : d.getTotal();
 				double divided = 0;
@@ -116,6 +106,19 @@ namespace NET_Traffic_Meter
 				used += total - divided + divided / stats.dividor;
 			}
 			return used / stats.limitSize;
+		}
+
+		/// <summary>
+		/// The first day of the current limit period: "Month" from the last volumeDayStart, "Week"
+		/// the last 7 days; null for any other limit type.
+		/// </summary>
+		public static DateTime? limitGetStart(string limitType, int volumeDayStart)
+		{
+			DateTime today = DateTime.Today;
+			if (limitType == "Week") return today.AddDays(-6);
+			if (limitType != "Month") return null;
+			DateTime start = new DateTime(today.Year, today.Month, 1).AddDays(volumeDayStart - 1);
+			return start > today ? start.AddMonths(-1) : start;
 		}
 
 		/// <summary>
