@@ -153,6 +153,9 @@ namespace Tests
 				tms.Load("days.tms");
 				Assert.Equal(5, tms.DocumentElement.ChildNodes.Count);
 			}
+			foreach (string showChart in new string[] { "button5_Click", "button6_Click", "button7_Click" })
+				Inside.Call(r, showChart);
+			Assert.Equal(3, r.OwnedForms.Count(f => f is NET_Traffic_Meter.Chart));
 			r.Dispose();
 		}
 
