@@ -167,7 +167,7 @@ namespace NET_Traffic_Meter{
 		/// The thresholds are decimal but the divisors are 1024. 1500 gives "1.5 KB" and 2000000
 		/// gives "1.91 MB".
 		/// </summary>
-		private String roundNum(long num){
+		internal static String roundNum(long num){
 			if(num < 1000) return ""+num+" B";
 			if(num < 1000*1000) return ""+Math.Round(num/1024.0,1)+" KB";
 			return ""+Math.Round(num/1024.0/1024.0,2)+" MB";

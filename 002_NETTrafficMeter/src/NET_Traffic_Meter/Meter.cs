@@ -376,17 +376,11 @@ namespace NET_Traffic_Meter {
 			dt.Columns.Add("Time");
 			DayHistory total = new DayHistory();
 			foreach (DayHistory d in history.historyGetMonth(DateTime.Today)) {
-				dt.Rows.Add(new object[] { d.date.Day + "/" + d.date.Month + "/" + d.date.Year, roundNum(d.upload), roundNum(d.download), roundNum(d.getTotal()), TimeSpan.FromSeconds(d.timeConnected).ToString() });
+				dt.Rows.Add(new object[] { d.date.Day + "/" + d.date.Month + "/" + d.date.Year, Chart.roundNum(d.upload), Chart.roundNum(d.download), Chart.roundNum(d.getTotal()), TimeSpan.FromSeconds(d.timeConnected).ToString() });
 				total.AddHistory(d, false);
 			}
-			dt.Rows.Add(new object[] { "Total", roundNum(total.upload), roundNum(total.download), roundNum(total.getTotal()), TimeSpan.FromSeconds(total.timeConnected).ToString() });
+			dt.Rows.Add(new object[] { "Total", Chart.roundNum(total.upload), Chart.roundNum(total.download), Chart.roundNum(total.getTotal()), TimeSpan.FromSeconds(total.timeConnected).ToString() });
 			return dt;
-		}
-
-		private static string roundNum(long num) {
-			if (num < 1000) return "" + num + " B";
-			if (num < 1000 * 1000) return "" + Math.Round(num / 1024.0, 1) + " KB";
-			return "" + Math.Round(num / 1024.0 / 1024.0, 2) + " MB";
 		}
 
 		/// <summary>
