@@ -6,6 +6,9 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Diagnostics;
 using NET_Traffic_API.Communication;
 using NET_Traffic_API.Data;
 using NET_Traffic_API.External;
@@ -85,6 +88,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void WritingWaitsForABrieflyLockedTemporaryFileAndWritesOnce()
+		{
+			using (new TempDir())
+			{
+				TrafficData nic = new TrafficData();
+				nic.up = 5;
+				Hashtable hour = new Hashtable();
+				hour["NIC:eth0"] = nic;
+				Hashtable data = new Hashtable();
+				data[Hour()] = hour;
+				FileStream locked = File.Open("traffic-statistics.temp", FileMode.Create, FileAccess.ReadWrite, FileShare.None);
+				Task.Delay(1500).ContinueWith(t => locked.Close());
+				Stopwatch watch = Stopwatch.StartNew();
+				new XmlProcessor().WriteData(data);
+				// The tries at 0 and 1 s meet the lock, the one at 2 s writes; nothing is written again.
+				Assert.InRange(watch.ElapsedMilliseconds, 1500, 3000);
+				Assert.Equal(5, ((TrafficData)((Hashtable)new XmlProcessor().ReadData()[Hour()])["NIC:eth0"]).up);
+			}
+		}
+
+		[Fact]
 		public void NetStatNamesTheProgramOfALocalPortCachesItAndRereadsAfterMisses()
 		{
 			TcpListener first = new TcpListener(IPAddress.Loopback, 0);
@@ -107,6 +131,17 @@ namespace Tests
 				Assert.Equal(OwnProgramName(), ns.FindApplication("none", firstKey));
 			}
 			finally { second.Stop(); }
+		}
+
+		[Fact]
+		public void NetStatGivesNoProgramToAnEntryWithoutOneAndStopsWithoutATimer()
+		{
+			NetStat ns = new NetStat();
+			Inside.Set(ns, "ipc", "  TCP    0.0.0.0:445    host:0    LISTENING\n Can not obtain ownership information\n"
+				+ "  TCP    0.0.0.0:135    host:0    LISTENING\n  RpcSs\n [svchost.exe]\n");
+			Assert.Null(ns.FindApplication("0.0.0.0:445", "none"));
+			Assert.Equal("svchost.exe", ns.FindApplication("0.0.0.0:135", "none"));
+			ns.Stop();
 		}
 
 		[Fact]
@@ -157,6 +192,33 @@ namespace Tests
 			byte[] badHeader = Packet();
 			badHeader[0] = 0x44;
 			Assert.Null(Receive(badHeader, "10.0.0.5"));
+		}
+
+		[Fact]
+		public void RawSocketLoopLogsAHandlersErrorAndEndsWhenTheSocketCloses()
+		{
+			using (new TempDir())
+			{
+				Socket udp = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+				udp.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+				RawSocket rs = new RawSocket();
+				Inside.Set(rs, "socket", udp);
+				Inside.Set(rs, "endpoint", IPAddress.Loopback);
+				rs.PacketArrival += (s, e) => { throw new InvalidOperationException("handler failed"); };
+				FileStream log = File.Create("log.txt");
+				Log.addWriter(log);
+				rs.KeepRunning = true;
+				rs.Run();
+				using (UdpClient client = new UdpClient())
+					client.Send(Packet(), 60, (IPEndPoint)udp.LocalEndPoint);
+				Thread.Sleep(500);
+				// Closed while KeepRunning is still true: the loop ends instead of failing on a pool thread.
+				udp.Close();
+				Thread.Sleep(500);
+				Log.removeWriter(log);
+				log.Close();
+				Assert.Contains("ERROR RawSocket: handler failed", File.ReadAllText("log.txt"));
+			}
 		}
 
 		[Fact]

@@ -21,10 +21,9 @@ namespace NET_Traffic_API.Communication
 
 		public static void Write(string component, string message, bool error)
 		{
-			if(!LogEnabled)
+			if(!LogEnabled || (!error && !LogInfo))
 				return;
 
-			// With error false and LogInfo false, only the time stamp and a newline are written.
 			string c = "[" + DateTime.Now.ToShortTimeString() + "] ";
 			if(error)
 				c += "ERROR " + component + ": " + message;

@@ -161,9 +161,14 @@ namespace NET_Traffic_API.Data
 			}
 			catch
 			{
+				// The temporary file is closed before the retry creates it again; the retry does
+				// the rest.
+				if( zip!=null) zip.Close();
+				if( fs!= null) fs.Close();
 				Thread.Sleep(1000);
 				attempt--;
 				WriteData(data, attempt);
+				return;
 			}
 			finally
 			{
@@ -178,8 +183,8 @@ namespace NET_Traffic_API.Data
 				FileStream fs_orig = File.Open(tmp_path, FileMode.Open, FileAccess.Read);
 				GZipStream zip_orig = new GZipStream(fs_orig, CompressionMode.Decompress);
 				XmlDocument xmlDoc = new XmlDocument();
-				xmlDoc.Load(zip_orig);
-				zip_orig.Close(); fs_orig.Close();
+				try { xmlDoc.Load(zip_orig); }
+				finally { zip_orig.Close(); fs_orig.Close(); }
 
 				if (File.Exists(path))
 				{

@@ -58,6 +58,7 @@ namespace NET_Traffic_API.External
                 }
             }
             catch { }
+            proc.Close();
             Log.Write("IPConfig", ipc, false);
 		}
 

@@ -13,7 +13,7 @@ namespace NET_Traffic_API.External
 	public class NetStat
 	{
 		/// <summary>
-		/// Never assigned in the shown code, so Stop reaches it only if it is set elsewhere.
+		/// Never assigned in the shown code, so Stop does nothing unless it is set elsewhere.
 		/// </summary>
 		private System.Timers.Timer timer;
 		private int errorRate;
@@ -39,14 +39,14 @@ namespace NET_Traffic_API.External
 		}
 
 		public void Stop(){
-			timer.Stop();
+			if(timer != null)
+				timer.Stop();
 		}
 
 		private void getIpConfig()
 		{
-			// The lock is taken on the old string, but the field is then replaced, so later
-			// lockers may lock a different object.
-			lock(ipc){
+			// The lock is on portCache, which is never replaced, because ipc is.
+			lock(portCache){
 				ipc = "";
 				Process proc = new Process();
 				proc.StartInfo.CreateNoWindow = true;
@@ -69,6 +69,7 @@ namespace NET_Traffic_API.External
 					}
 				}
 				catch { }
+				proc.Close();
 			}
 			Log.Write("NetStat", "Executed application detection routine", false);
 		}
@@ -98,7 +99,7 @@ namespace NET_Traffic_API.External
 			try
 			{
 				string app = null;
-				lock(ipc){
+				lock(portCache){
 					int exe = ipc.IndexOf(port);
 					if (exe < 0){
 						exe = ipc.IndexOf(port2);
@@ -115,8 +116,9 @@ namespace NET_Traffic_API.External
 					if(l > 0){
 						end = ipc.IndexOf("]", exe);
 					}
-					// A colon before the bracket is treated as a miss.
-					int se = ipc.IndexOf(":", l);
+					// A colon between the matched line and the bracket, another entry's address, is
+					// treated as a miss.
+					int se = ipc.IndexOf(":", ipc.IndexOf("\n", exe));
 					if(se > 0 && se < l){
 						errorRate++;
 						return null;

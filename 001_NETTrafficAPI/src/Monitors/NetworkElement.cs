@@ -63,9 +63,8 @@ namespace NET_Traffic_API.Monitors
 
         public override string ToString()
         {
-            // Concatenating the byte array prints its type name, not the dotted address.
             if (active)
-                return "NE (" + deviceId + ", " + networkName + ") ip: " + ip + " @ " + speed;
+                return "NE (" + deviceId + ", " + networkName + ") ip: " + new System.Net.IPAddress(ip) + " @ " + speed;
             else
                 return "NE (" + deviceId + ", " + networkName + ") disabled @ " + speed;
         }

@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.IO;
 using System.IO.Compression;
 using NET_Traffic_API.Utils;
+using NET_Traffic_API.Communication;
 
 namespace NET_Traffic_API.Monitors
 {
@@ -495,11 +496,12 @@ namespace NET_Traffic_API.Monitors
 			{
 				// get our length (bytes), and call our receive method
 				int length = socket.EndReceive(ar);
-				// Any exception here, including on shutdown, is swallowed and the loop continues
-				// while KeepRunning is true.
+				// A closed socket ends the loop; any other error, a handler's too, is logged and
+				// the loop continues while KeepRunning is true.
 				Receive(receive_buf_bytes, length);   
 			}
-			catch {}   // The "Catch" block is always good to have
+			catch (ObjectDisposedException) { return; }
+			catch (Exception e) { Log.Write("RawSocket", e.Message, true); }
 
 			// Obviously if this loop is to keep running, we have to call it again.
 			if(KeepRunning)
