@@ -188,5 +188,18 @@ namespace Tests
 			Inside.Get<System.Windows.Forms.CheckBox>(again, "cbExpires").Checked = false;
 			Assert.Equal(0, a.endTime);
 		}
+
+		[Fact]
+		public void TimingCountsTheElapsedTimeAndSaysWhenTheSaveIntervalHasPassed()
+		{
+			Timing t = new Timing(60000);
+			Inside.Set(t, "ticks", DateTime.Now.Ticks - TimeSpan.FromSeconds(61.5).Ticks);
+			t.Update();
+			Assert.Equal(1, t.getMinute());
+			Assert.Equal(1, t.getSecond());
+			Assert.InRange(t.getMillis(), 500, 999);
+			Assert.True(t.timeToUpdate());
+			Assert.False(t.timeToUpdate());
+		}
 	}
 }

@@ -41,10 +41,12 @@ namespace Tests
 				s.hotkeys.Add(new Hotkey(Keys.F5, "show", true, false, true));
 				s.graph.width = 321;
 				s.graph.colors.backLight = Color.FromArgb(1, 2, 3);
-				s.graph.textFont = new Font("Arial", 9, FontStyle.Italic);
+				s.graph.textFont = new Font("Arial", 9.75f, FontStyle.Italic);
+				s.lang = "Deutsch";
 				Assert.True(s.Save("config.xml"));
 
-				Settings r = new Settings("config.xml");
+				Settings r = null;
+				Assert.Equal("", TempDir.CloseDialogs(() => r = new Settings("config.xml")));
 				Assert.True(r.loaded);
 				Assert.Equal(new object[] { "eth0" }, r.getInterfaces());
 				Assert.Equal(3, r.polling);
@@ -63,6 +65,8 @@ namespace Tests
 				Assert.Equal(321, r.graph.width);
 				Assert.Equal(Color.FromArgb(1, 2, 3).ToArgb(), r.graph.colors.backLight.ToArgb());
 				Assert.True(r.graph.textFont.Italic);
+				Assert.Equal(9.75f, r.graph.textFont.Size);
+				Assert.Equal("Deutsch", r.lang);
 			}
 		}
 
@@ -321,6 +325,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AlertConfigKeepsAPercentAtItsMaximumAndStoresTheProgramBoxes()
+		{
+			Settings s = new Settings();
+			AlertConfig f = new AlertConfig(s.stats.alerts, s);
+			Inside.Call(f, "btNew_Click");
+			Alert a = (Alert)s.stats.alerts[0];
+			Inside.Get<ComboBox>(f, "cbTrigger").SelectedIndex = 0;
+			Inside.Get<NumericUpDown>(f, "udValue").Value = 100;
+			Inside.Call(f, "udValue_Leave", null, EventArgs.Empty);
+			Assert.Equal(1.0, a.borderLimit, 6);
+
+			CheckBox start = Inside.Get<CheckBox>(f, "cbStart");
+			start.Checked = true;
+			Assert.True(a.startApp);
+			start.Checked = false;
+			Assert.False(a.startApp);
+			Inside.Get<CheckBox>(f, "cbCloseApp").Checked = true;
+			Assert.True(a.closeApp);
+		}
+
+		[Fact]
 		public void StatisticsChartOfTheMonthPaintsItsBars()
 		{
 			History h = new History("none.tms");
@@ -338,6 +363,12 @@ namespace Tests
 			Color bar = buf.GetPixel(200, buf.Height - 40);
 			Assert.NotEqual(buf.GetPixel(40, buf.Height - 40), bar);
 			Assert.True(bar.G > 150 && bar.B < 100);
+
+			// Shrunk until the picture has no height, as when minimised: nothing fails.
+			c.ClientSize = new Size(546, 30);
+			c.ClientSize = new Size(546, 320);
+			buf = Inside.Get<Bitmap>(c, "buf");
+			Assert.Equal(bar, buf.GetPixel(200, buf.Height - 40));
 		}
 
 		[Fact]

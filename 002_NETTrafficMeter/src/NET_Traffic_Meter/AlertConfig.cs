@@ -70,7 +70,9 @@ namespace NET_Traffic_Meter
 
             foreach (Process p in Process.GetProcesses())
             {
-                txAppName.Items.Add(p.ProcessName);
+                // A process that ends while the list is read has no name any more and is left out.
+                try { txAppName.Items.Add(p.ProcessName); }
+                catch (InvalidOperationException) { }
             }
 
             alerts = alertal;
@@ -293,6 +295,7 @@ namespace NET_Traffic_Meter
             this.cbStart.Size = new System.Drawing.Size(120, 16);
             this.cbStart.TabIndex = 17;
             this.cbStart.Text = "Start program:";
+            this.cbStart.CheckedChanged += new System.EventHandler(this.UpdateCondition);
             this.toolTip1.SetToolTip(this.cbStart, "If set, the application set in the textfield will be started when the alert is tr" +
                     "iggered");
             // 
@@ -335,7 +338,7 @@ namespace NET_Traffic_Meter
             this.cbCloseApp.TabIndex = 13;
             this.cbCloseApp.Text = "Close application:";
             this.toolTip1.SetToolTip(this.cbCloseApp, "Select this if you want an program to be closed when the alert is triggered.");
-            this.cbCloseApp.TextChanged += new System.EventHandler(this.UpdateCondition);
+            this.cbCloseApp.CheckedChanged += new System.EventHandler(this.UpdateCondition);
             // 
             // btOpen
             // 
@@ -1006,6 +1009,7 @@ namespace NET_Traffic_Meter
             else if (cbTrigger.SelectedIndex >= 5 && cbTrigger.SelectedIndex <= 6)
             {
                 // Speed triggers don't use a period, so all three period options are disabled.
+                lbSize.Text = "KB/s";
                 cbDaily.Enabled = false;
                 cbMonthly.Enabled = false;
                 cbWeekly.Enabled = false;
@@ -1029,18 +1033,22 @@ namespace NET_Traffic_Meter
         }
 
         /// <summary>
-        /// Up then down makes the control parse text that was typed but not committed, so
-        /// ValueChanged reaches UpdateCondition before focus moves on.
+        /// Reading Value, and then up and down, make the control parse text that was typed but not
+        /// committed, so ValueChanged reaches UpdateCondition before focus moves on. At Maximum up
+        /// is clamped, so there is no stepping.
         /// </summary>
         private void udValue_Leave(object sender, System.EventArgs e)
         {
-            udValue.UpButton();
-            udValue.DownButton();
+            if (udValue.Value < udValue.Maximum)
+            {
+                udValue.UpButton();
+                udValue.DownButton();
+            }
         }
 
         private void button1_Click(object sender, System.EventArgs e)
         {
-            OD.FileName = txFile.Text;
+            OD.FileName = txtExe.Text;
             // The dialog is shared with the audio picker, so the filter is set again on every
             // open.
             OD.Filter = "Programs (*.exe)|*.exe";

@@ -88,10 +88,11 @@ namespace NET_Traffic_Meter{
 				int start = (int)(rect.Left + w*(h));
 				object[] row = d.Rows[h].ItemArray;
 				float val = (float)Double.Parse(fixValue((String)row[cbDisplay.SelectedIndex + 1]));
-				val /= maxValue;
+				// With every value zero there is no bar to scale.
+				if(maxValue > 0) val /= maxValue;
 				Rectangle r = new Rectangle(start,4,(int)w+1,rect.Height);
 				Rectangle s = new Rectangle(start,4+(rect.Height-(int)(rect.Height*(val))),(int)w+1,(int)(rect.Height*(val)));
-				Rectangle t = new Rectangle(r.Left,rect.Top+rect.Height+2,rect.Height,(int)w);
+				Rectangle t = new Rectangle(r.Left,rect.Top+rect.Height+2,(int)w,rect.Height);
 				String tmp = (String)row[0];
 				// The "Total" row gets no bar and no label. Every other label must contain at
 				// least one '/'. "a/b/c" is drawn as "a/b" with "c" on the next line.
@@ -119,7 +120,7 @@ namespace NET_Traffic_Meter{
 			int y=0;
 			for(int i=0;i<5;i++){
 				y = 4+(int)(i*scaleheight);
-				String val = roundNum((long)((maxValue*(6-i))/6));
+				String val = roundNum((long)((maxValue*(5-i))/5));
 				g.DrawString(val,this.Font,blackBrush,2,y);
 				g.DrawLine(bp,new Point(5,y),new Point(rect.Left,y));
 				g.DrawLine(dp,new Point(rect.Left,y),new Point(rect.Left + rect.Width,y));
@@ -134,6 +135,7 @@ namespace NET_Traffic_Meter{
 			backgroundBrush.Dispose();
 			blackBrush.Dispose();
 			dp.Dispose();
+			bp.Dispose();
 			g.Dispose();
 			pictureBox1.Refresh();
 		}
@@ -309,10 +311,10 @@ namespace NET_Traffic_Meter{
 
 		/// <summary>
 		/// The bitmap has a fixed size, so it is rebuilt at the new picture box size before
-		/// repainting.
+		/// repainting; a picture box with no size, as when minimised, keeps the old one.
 		/// </summary>
 		private void Chart_SizeChanged(object sender, System.EventArgs e){
-			if(buf!=null){
+			if(buf!=null && pictureBox1.Width > 0 && pictureBox1.Height > 0){
 				buf.Dispose();
 				buf = new Bitmap(pictureBox1.Width,pictureBox1.Height,PixelFormat.Format24bppRgb);
 				PaintChart();

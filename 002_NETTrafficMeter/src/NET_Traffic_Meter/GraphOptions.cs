@@ -64,14 +64,14 @@ namespace NET_Traffic_Meter{
 			// These fallbacks apply only to entries missing from "Font". They differ from the
 			// Verdana default that the parameterless constructor keeps.
 			string Name = "Arial";
-			int Size = 8;
+			float Size = 8;
 			bool Bold = false,Italic = false;
 			XmlElement xmlFont = (XmlElement)xmlDoc.GetElementsByTagName("Font")[0];
 			foreach(XmlElement node in xmlFont){
 				if(node.Name == "Name") 														Name = node.InnerText;
 				if(node.Name == "Bold") 														Bold = Boolean.Parse(node.InnerText);
 				if(node.Name == "Italic") 													Italic = Boolean.Parse(node.InnerText);
-				if(node.Name == "Size") 														Size = int.Parse(node.InnerText);
+				if(node.Name == "Size") 														Size = float.Parse(node.InnerText);
 			}
 			// Exactly one of these four branches runs, turning the two flags into a FontStyle.
 			if(Bold == true && Italic == true) 														textFont = new Font(Name,Size,FontStyle.Bold | FontStyle.Italic);
@@ -166,12 +166,12 @@ namespace NET_Traffic_Meter{
 		public void UpdateGraph(double mult){
 			for(int i=0;i<graph.Length;i++){
 				graph[i] *= (float)mult;
-				graphUp[i] *= (float)mult;
+				if(i < graphUp.Length) graphUp[i] *= (float)mult;
 			}
 		}
 
 		public void UpdateGraphUp(double mult){
-			for(int i=0;i<graph.Length;i++){
+			for(int i=0;i<graphUp.Length;i++){
 				graphUp[i] *= (float)mult;
 			}
 		}

@@ -818,42 +818,56 @@ namespace NET_Traffic_Meter {
         }
 
         /// <summary>
-        /// Pressing up then down makes the control parse typed text and commit it, which raises
-        /// ValueChanged.
+        /// Reading Value, and then pressing up and down, make the control parse typed text and
+        /// commit it, which raises ValueChanged. At Maximum up is clamped, so there is no stepping.
         /// </summary>
         private void udUp_Leave(object sender, System.EventArgs e) {
-            udUp.UpButton();
-            udUp.DownButton();
+            if (udUp.Value < udUp.Maximum) {
+                udUp.UpButton();
+                udUp.DownButton();
+            }
         }
 
         private void udDown_Leave(object sender, System.EventArgs e) {
-            udDown.UpButton();
-            udDown.DownButton();
+            if (udDown.Value < udDown.Maximum) {
+                udDown.UpButton();
+                udDown.DownButton();
+            }
         }
 
         private void udMinUp_Leave(object sender, System.EventArgs e) {
-            udMinUp.UpButton();
-            udMinUp.DownButton();
+            if (udMinUp.Value < udMinUp.Maximum) {
+                udMinUp.UpButton();
+                udMinUp.DownButton();
+            }
         }
 
         private void udMinDown_Leave(object sender, System.EventArgs e) {
-            udMinDown.UpButton();
-            udMinDown.DownButton();
+            if (udMinDown.Value < udMinDown.Maximum) {
+                udMinDown.UpButton();
+                udMinDown.DownButton();
+            }
         }
 
         private void udRate_Leave(object sender, System.EventArgs e) {
-            udRate.UpButton();
-            udRate.DownButton();
+            if (udRate.Value < udRate.Maximum) {
+                udRate.UpButton();
+                udRate.DownButton();
+            }
         }
 
         private void nudTime_Leave(object sender, System.EventArgs e) {
-            nudTime.UpButton();
-            nudTime.DownButton();
+            if (nudTime.Value < nudTime.Maximum) {
+                nudTime.UpButton();
+                nudTime.DownButton();
+            }
         }
 
         private void nudTransfer_Leave(object sender, System.EventArgs e) {
-            nudTransfer.UpButton();
-            nudTransfer.DownButton();
+            if (nudTransfer.Value < nudTransfer.Maximum) {
+                nudTransfer.UpButton();
+                nudTransfer.DownButton();
+            }
         }
 	}
 }

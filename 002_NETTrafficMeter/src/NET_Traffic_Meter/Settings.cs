@@ -135,6 +135,7 @@ namespace NET_Traffic_Meter {
                         if (settings.Name == "active") this.active = bool.Parse(settings.InnerText);
                         if (settings.Name == "onTop") this.onTop = bool.Parse(settings.InnerText);
                         if (settings.Name == "activatingMouseMove") this.activatingMouseMove = bool.Parse(settings.InnerText);
+                        if (settings.Name == "lang") this.lang = settings.InnerText;
                         if (settings.Name == "hotkey") {
                             Hotkey k = new Hotkey(settings);
                             hotkeys.Add(k);
@@ -176,6 +177,7 @@ namespace NET_Traffic_Meter {
                         // whose value name includes the startup path.
                         rk.DeleteValue(Application.ProductName, false);
                         rk.SetValue(Application.StartupPath + @"\" + Application.ProductName, '\"' + Application.StartupPath + @"\NET Traffic Meter.exe" + '\"');
+                        rk.Close();
                     }
                     catch { }
                 }
@@ -187,6 +189,7 @@ namespace NET_Traffic_Meter {
                         // Both forms of the value name are removed. Passing false means a value
                         // that is absent raises no error.
                         rk2.DeleteValue(Application.StartupPath + @"\" + Application.ProductName, false);
+                        rk2.Close();
                     }
                     catch { }
                 }

@@ -67,28 +67,28 @@ namespace NET_Traffic_Meter
             hour += diffDateTime.Hour;
             minute += diffDateTime.Minute;
             second += diffDateTime.Second;
-            millis += (int)diffDateTime.Ticks / dividor;
+            millis += diffDateTime.Millisecond;
             ticks = DateTime.Now.Ticks;
 
-            if (millis > 1000L)
+            if (millis >= 1000L)
             {
                 second++;
                 millis -= 1000L;
             }
 
-            if (second > 60L)
+            if (second >= 60L)
             {
                 minute++;
                 second -= 60L;
             }
             
-            if (minute > 60L)
+            if (minute >= 60L)
             {
                 hour++;
                 minute -= 60L;
             }
             
-            if (hour > 24L)
+            if (hour >= 24L)
             {
                 day++;
                 hour -= 24L;
