@@ -81,6 +81,14 @@ namespace Tests
 			Assert.Equal(120, h.historyGetToday().getPort(443));
 			Assert.Equal(50, h.historyGetToday().getPort(80));
 			Assert.Single(h.historyGetMonth(DateTime.Today.AddDays(-40)));
+			// A month's use so far, scaled from the days passed to the whole month.
+			DayHistory sum = new DayHistory();
+			sum.upload = 300;
+			sum.download = 600;
+			long inMonth = DateTime.DaysInMonth(DateTime.Today.Year, DateTime.Today.Month), passed = DateTime.Today.Day;
+			Assert.Equal(900 * inMonth / passed, sum.estimated());
+			Assert.Equal(300 * inMonth / passed, sum.estimatedup());
+			Assert.Equal(600 * inMonth / passed, sum.estimateddown());
 
 			Statistics s = new Statistics();
 			s.limitSize = 1000;
@@ -118,6 +126,10 @@ namespace Tests
 			DataTable today = Table(r, "ugToday");
 			Assert.Equal(new object[] { "Transferred", "30 B", "90 B", "120 B" }, today.Rows[0].ItemArray);
 			Assert.Equal("02:00:00", today.Rows[3][3]);
+			// The month's totals scaled from the days passed to the whole month.
+			LimitStatistics t = h.limitGetStats(s);
+			long inMonth = DateTime.DaysInMonth(DateTime.Today.Year, DateTime.Today.Month), passed = DateTime.Today.Day;
+			Assert.Equal(new object[] { "Estimated", Inside.Call(r, "roundNum", t.totalUp * inMonth / passed), Inside.Call(r, "roundNum", t.totalDown * inMonth / passed), Inside.Call(r, "roundNum", t.total * inMonth / passed) }, today.Rows[4].ItemArray);
 
 			DateTime month = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
 			DataTable daily = Table(r, "ugDaily");
@@ -142,6 +154,11 @@ namespace Tests
 				Assert.Contains("Transferred;" + (30 / 1024f) + ";" + (90 / 1024f) + ";" + (120 / 1024f) + "\n", csv);
 				Assert.Contains("Used volume;" + Math.Round(Sum(d => d >= month) / 10.0, 1) + "%", csv);
 				Assert.Contains("443;Secure World Wide Web HTTP", csv);
+				// Shown in bits, the CSV still holds kilobytes.
+				Reports bits = new Reports(h, s, false, true, true);
+				Inside.Call(bits, "toCSV", "bits.csv");
+				Assert.Contains("Transferred;" + (30 / 1024f) + ";" + (90 / 1024f) + ";" + (120 / 1024f) + "\n", File.ReadAllText("bits.csv"));
+				bits.Dispose();
 
 				Inside.Call(r, "toRTF", "report.rtf");
 				string rtf = File.ReadAllText("report.rtf");
@@ -157,6 +174,18 @@ namespace Tests
 				Inside.Call(r, showChart);
 			Assert.Equal(3, r.OwnedForms.Count(f => f is NET_Traffic_Meter.Chart));
 			r.Dispose();
+		}
+
+		[Fact]
+		public void MissingMeterConfigGivesItsMessageAndTheBuiltInProfiles()
+		{
+			using (new TempDir())
+			{
+				Statistics s = null;
+				Assert.NotEqual("", TempDir.CloseDialogs(() => s = new Statistics("config.xml")));
+				Assert.False(s.enabled);
+				Assert.Equal("Automatic", s.getSelectedProfile().name);
+			}
 		}
 
 		[Fact]

@@ -60,9 +60,9 @@ namespace SQL_Remote_Report
 		public long estimated()
 		{
 			int d = DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);
-			// Adds the used amount scaled by how far through the month today is. Example: 300 used
-			// on day 10 of a 30-day month gives 300 + 300*10/30 = 400.
-			return (upload + download) + (((upload + download) * DateTime.Now.Day) / d);
+			// Scales the used amount from the days passed to the whole month. Example: 300 used
+			// on day 10 of a 30-day month gives 300*30/10 = 900.
+			return ((upload + download) * d) / DateTime.Now.Day;
 		}
 
 		/// <summary>
@@ -72,8 +72,8 @@ namespace SQL_Remote_Report
 		public long estimatedup()
 		{
 			int d = DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);			//Again, need correct day value for month
-			// Same scaling for upload alone: 90 on day 15 of 30 gives 90 + 45 = 135.
-			return (upload) + ((upload * DateTime.Now.Day) / d);
+			// Same scaling for upload alone: 90 on day 15 of 30 gives 180.
+			return (upload * d) / DateTime.Now.Day;
 		}
 
 		/// <summary>
@@ -83,8 +83,8 @@ namespace SQL_Remote_Report
 		public long estimateddown()
 		{
 			int d = DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);			//Again, need correct day value for month
-			// Same scaling for download alone: 60 on day 31 of 31 gives 60 + 60 = 120.
-			return (download) + ((download * DateTime.Now.Day) / d);
+			// Same scaling for download alone: 60 on day 31 of 31 gives 60.
+			return (download * d) / DateTime.Now.Day;
 		}
 
 

@@ -450,10 +450,10 @@ namespace SQL_Remote_Report
             LimitStatistics times = hist.limitGetStats(stat);
             if(stat.limitType == "Month"){
                 int daysInMonth = System.DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);
-                // In Month mode each estimate is the total plus that total scaled by the days
-                // passed. With 3,000 on day 10 of 30 this is 3,000 + 1,000 = 4,000, computed in
-                // long arithmetic.
-                itt = new String[4] {"Estimated", roundNum(times.totalUp + times.totalUp * DateTime.Now.Day / daysInMonth), roundNum(times.totalDown + times.totalDown * DateTime.Now.Day / daysInMonth), roundNum(times.total + times.total * DateTime.Now.Day / daysInMonth)};
+                // In Month mode each estimate is the total scaled from the days passed to the
+                // whole month. With 3,000 on day 10 of 30 this is 3,000 * 30 / 10 = 9,000, computed
+                // in long arithmetic.
+                itt = new String[4] {"Estimated", roundNum(times.totalUp * daysInMonth / DateTime.Now.Day), roundNum(times.totalDown * daysInMonth / DateTime.Now.Day), roundNum(times.total * daysInMonth / DateTime.Now.Day)};
                 dt.Rows.Add(itt);
             }else{
                 // Other limit types subtract the tomorrowMinus amounts from the totals; the total
@@ -1731,6 +1731,8 @@ namespace SQL_Remote_Report
 			g.DrawString("%", tabPage5.Font, uca, 5, 5);
 			g.DrawLine(brdr, new Point(X, Y), new Point(X, Y + HChart + 20));
 
+			bgr.Dispose(); chartBackgroundPen.Dispose(); gridPen.Dispose(); brdr.Dispose();
+			brd.Dispose(); uca.Dispose(); upcb.Dispose(); lca.Dispose();
 			g.Dispose();
 			
 		}
@@ -1897,9 +1899,15 @@ namespace SQL_Remote_Report
             inp.Replace(",", ".");
 
             // Sizes become kilobytes: "1.5 MB" gives 1536, "2 GB" gives 2097152 and "512 B" gives
-            // 0.5. Only the part before the first space is parsed, in the current culture. Text
+            // 0.5; bits count in powers of 1000, eight to a byte: "12 KBits" gives 1.46484375.
+            // Only the part before the first space is parsed, in the current culture. Text
             // without a matched unit, such as dates and times, is returned as given.
-            if (inp.IndexOf("MB") >= 0)
+            if (inp.IndexOf("Bits") >= 0)
+            {
+                tx = inp.Split(' ')[0];
+                reye = "" + (float)(double.Parse(tx) * Math.Pow(1000, "KMG".IndexOf(inp.Split(' ')[1][0]) + 1) / 8 / 1024);
+            }
+            else if (inp.IndexOf("MB") >= 0)
             {
                 tx = inp.Split(' ')[0];
                 reye = "" + (float.Parse(tx) * 1024);
@@ -1978,6 +1986,7 @@ namespace SQL_Remote_Report
             rtf.SelectionFont = new Font("Verdana", 10, FontStyle.Regular, GraphicsUnit.Point);
             // SaveFile with only a path writes RTF.
             rtf.SaveFile(file);
+            rtf.Dispose();
         }
 		#endregion
 
@@ -2156,7 +2165,7 @@ namespace SQL_Remote_Report
         {
             this.updateCharts();
             DrawChart();
-            pbChart.CreateGraphics().DrawImageUnscaled(buf, 0, 0);
+            using (Graphics pg = pbChart.CreateGraphics()) pg.DrawImageUnscaled(buf, 0, 0);
         }
 		#endregion
 
@@ -2165,7 +2174,7 @@ namespace SQL_Remote_Report
         {
             this.updateCharts();
             DrawChart();
-            pbChart.CreateGraphics().DrawImageUnscaled(buf, 0, 0);
+            using (Graphics pg = pbChart.CreateGraphics()) pg.DrawImageUnscaled(buf, 0, 0);
         }
 		#endregion
 
@@ -2176,7 +2185,7 @@ namespace SQL_Remote_Report
             DrawChart();
             // This draws at once through CreateGraphics instead of waiting for the next Paint
             // event.
-            pbChart.CreateGraphics().DrawImageUnscaled(buf, 0, 0);
+            using (Graphics pg = pbChart.CreateGraphics()) pg.DrawImageUnscaled(buf, 0, 0);
         }
 		#endregion
 	}

@@ -61,6 +61,9 @@ namespace SQL_Remote_Report
 			catch 
 			{	//Throws an error if config file does not exist. 
 				MessageBox.Show("The configuration files of NET Traffic Meter where not found.\nPlease make sure that NET Traffic Meter is installed, that NET Traffic Meter has been started and initialized before, and that this program is located in the same directory as NET Traffic Meter.",Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+				// As in LoadIt, the built-in profiles stand in when none were read.
+				if (profiles.Count == 0)
+					LoadDefaultProfiles();
 			}
 		}
 		/// <summary>
