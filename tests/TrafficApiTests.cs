@@ -137,7 +137,7 @@ namespace Tests
 		public void NetStatGivesNoProgramToAnEntryWithoutOneAndStopsWithoutATimer()
 		{
 			NetStat ns = new NetStat();
-			Inside.Set(ns, "ipc", "  TCP    0.0.0.0:445    host:0    LISTENING\n Can not obtain ownership information\n"
+			Inside.Set(ns, "netstatText", "  TCP    0.0.0.0:445    host:0    LISTENING\n Can not obtain ownership information\n"
 				+ "  TCP    0.0.0.0:135    host:0    LISTENING\n  RpcSs\n [svchost.exe]\n");
 			Assert.Null(ns.FindApplication("0.0.0.0:445", "none"));
 			Assert.Equal("svchost.exe", ns.FindApplication("0.0.0.0:135", "none"));

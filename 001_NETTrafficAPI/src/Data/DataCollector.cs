@@ -136,25 +136,25 @@ namespace NET_Traffic_API.Data
 				Log.Write("DataCollector", "Pushing daily data...", false);
 				foreach(DateTime key in dailyData.Keys){
 					if(allData.ContainsKey(key)){
-						Hashtable tabd = (Hashtable)dailyData[key];
-						Hashtable taba = (Hashtable)allData[key];
-						foreach(string kkey in tabd.Keys){
-							if(taba.ContainsKey(kkey)){
-								TrafficData dtrd = (TrafficData)taba[kkey];
-								TrafficData dtra = (TrafficData)tabd[kkey];
-								dtrd.up += dtra.up;
-								dtrd.down += dtra.down;
-								foreach(int port in dtra.ports.Keys){
-									if(dtrd.ports.ContainsKey(port)){
-										long i = (long)dtrd.ports[port];
-										i += (long)dtra.ports[port];
-										dtrd.ports[port] = i;
+						Hashtable dailyTable = (Hashtable)dailyData[key];
+						Hashtable allTable = (Hashtable)allData[key];
+						foreach(string id in dailyTable.Keys){
+							if(allTable.ContainsKey(id)){
+								TrafficData allTraffic = (TrafficData)allTable[id];
+								TrafficData dailyTraffic = (TrafficData)dailyTable[id];
+								allTraffic.up += dailyTraffic.up;
+								allTraffic.down += dailyTraffic.down;
+								foreach(int port in dailyTraffic.ports.Keys){
+									if(allTraffic.ports.ContainsKey(port)){
+										long i = (long)allTraffic.ports[port];
+										i += (long)dailyTraffic.ports[port];
+										allTraffic.ports[port] = i;
 									}else{
-										dtrd.ports.Add(port, dtra.ports[port]);
+										allTraffic.ports.Add(port, dailyTraffic.ports[port]);
 									}
 								}
 							} else{
-								taba.Add(kkey, tabd[kkey]);
+								allTable.Add(id, dailyTable[id]);
 							}
 						}
 					} else {

@@ -13,11 +13,11 @@ namespace NET_Traffic_API.External
 	public class NetStat
 	{
 		/// <summary>
-		/// Never assigned in the shown code, so Stop does nothing unless it is set elsewhere.
+		/// Never assigned, so Stop does nothing.
 		/// </summary>
 		private System.Timers.Timer timer;
 		private int errorRate;
-		private string ipc = "";
+		private string netstatText = "";
 
 		private Hashtable portCache = new Hashtable();
 
@@ -29,12 +29,12 @@ namespace NET_Traffic_API.External
 		{
             try
             {
-                getIpConfig();
+                getNetStat();
             }
             catch (Exception)
             {
                 Thread.Sleep(500);
-                getIpConfig();
+                getNetStat();
             }
 		}
 
@@ -43,11 +43,11 @@ namespace NET_Traffic_API.External
 				timer.Stop();
 		}
 
-		private void getIpConfig()
+		private void getNetStat()
 		{
-			// The lock is on portCache, which is never replaced, because ipc is.
+			// The lock is on portCache, which is never replaced, because netstatText is.
 			lock(portCache){
-				ipc = "";
+				netstatText = "";
 				Process proc = new Process();
 				proc.StartInfo.CreateNoWindow = true;
 				proc.StartInfo.FileName = "netstat";
@@ -64,7 +64,7 @@ namespace NET_Traffic_API.External
 						string line = proc.StandardOutput.ReadLine();
 						if (line == null)
 							break;
-						ipc += line + "\n";
+						netstatText += line + "\n";
 
 					}
 				}
@@ -84,7 +84,7 @@ namespace NET_Traffic_API.External
 			// After more than 15 misses in a row the netstat output is captured again and the
 			// counter reset.
 			if(errorRate > 15){
-				getIpConfig();
+				getNetStat();
 				errorRate = 0;
 			}
 			// Cached answers reset the miss counter and skip the text search.
@@ -100,9 +100,9 @@ namespace NET_Traffic_API.External
 			{
 				string app = null;
 				lock(portCache){
-					int exe = ipc.IndexOf(port);
+					int exe = netstatText.IndexOf(port);
 					if (exe < 0){
-						exe = ipc.IndexOf(port2);
+						exe = netstatText.IndexOf(port2);
 						if (exe < 0){
 							errorRate++;
 							return null;
@@ -112,19 +112,19 @@ namespace NET_Traffic_API.External
 					int end = 0;
 					// The application name is the first bracketed text after the port match, e.g.
 					// "[app.exe]".
-					int l = ipc.IndexOf("[", exe);
+					int l = netstatText.IndexOf("[", exe);
 					if(l > 0){
-						end = ipc.IndexOf("]", exe);
+						end = netstatText.IndexOf("]", exe);
 					}
 					// A colon between the matched line and the bracket, another entry's address, is
 					// treated as a miss.
-					int se = ipc.IndexOf(":", ipc.IndexOf("\n", exe));
+					int se = netstatText.IndexOf(":", netstatText.IndexOf("\n", exe));
 					if(se > 0 && se < l){
 						errorRate++;
 						return null;
 					}
 
-					app = ipc.Substring(l+1, end-(l+1));
+					app = netstatText.Substring(l+1, end-(l+1));
 					// Only the first key is cached, even when the match came from port2; adding a
 					// key already present throws and is caught as a miss.
 					portCache.Add(port, app);

@@ -381,7 +381,7 @@ namespace NET_Traffic_API.Monitors
 			/// <summary>
 			/// 	IPAddress object used for converting
 			/// </summary>
-			IPAddress i_p_address;
+			IPAddress ip_address;
 			#endregion
 
 			#region some notes
@@ -436,10 +436,10 @@ namespace NET_Traffic_API.Monitors
 					destination_address = mem_buf->ip_destaddr;
 
 					//store address into a byte array
-					i_p_address = new IPAddress(origination_address);
-					e.OriginationAddress = i_p_address.GetAddressBytes();
-					i_p_address = new IPAddress(destination_address);
-					e.DestinationAddress = i_p_address.GetAddressBytes();
+					ip_address = new IPAddress(origination_address);
+					e.OriginationAddress = ip_address.GetAddressBytes();
+					ip_address = new IPAddress(destination_address);
+					e.DestinationAddress = ip_address.GetAddressBytes();
 					// Only packets whose source equals the bound address count as outgoing; all
 					// others are incoming.
 					if(Common.ipEquals(e.OriginationAddress, endpoint.GetAddressBytes()))
@@ -453,8 +453,8 @@ namespace NET_Traffic_API.Monitors
 					}
 
 					//store the ports, unsigned: 0 to 65535
-					e.OriginationPort = (ushort)IPAddress.NetworkToHostOrder((short)origination_port);
-					e.DestinationPort = (ushort)IPAddress.NetworkToHostOrder((short)destination_port);
+					e.OriginationPort = (ushort)IPAddress.NetworkToHostOrder(origination_port);
+					e.DestinationPort = (ushort)IPAddress.NetworkToHostOrder(destination_port);
 
 					e.PacketLength = (uint)len;
 					e.MessageLength = (uint)len - e.HeaderLength;
