@@ -131,7 +131,7 @@ namespace NET_Traffic_Meter
 					// Daily mode compares today's total as a fraction of limitSize. For example,
 					// 9.6 GB of the 10 GiB default is about 0.89, which stays under the 0.9
 					// default border.
-					if (daily && ((double)hist.historyGetToday().getTotal()/(double)sets.stats.limitSize)>=this.borderLimit) return true;
+					if (daily && ((double)hist.historyGetToday().getTotal()/sets.stats.limitSize)>=this.borderLimit) return true;
 					if (!daily && hist.limitGetFree(sets.stats)>=this.borderLimit) return true;
 					break;
 				case "UploadBigger":

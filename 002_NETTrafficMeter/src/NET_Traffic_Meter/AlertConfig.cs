@@ -694,51 +694,51 @@ namespace NET_Traffic_Meter
                             // Stored bytes are shown as MB, e.g. 5242880 / 1024 / 1024 = 5. A
                             // value above Maximum or below zero makes the assignment throw, and
                             // the catch block then drops the alert.
-                            udValue.Value = (decimal)((double)selected.borderLimit / 1024.0 / 1024.0);
+                            udValue.Value = (decimal)(selected.borderLimit / 1024.0 / 1024.0);
                             break;
                         case "UploadSmaller":
                             cbTrigger.SelectedIndex = 1;
                             cbWhen.SelectedIndex = 1;
                             lbSize.Text = "MB";
-                            udValue.Value = (decimal)((double)selected.borderLimit / 1024.0 / 1024.0);
+                            udValue.Value = (decimal)(selected.borderLimit / 1024.0 / 1024.0);
                             break;
                         case "DownloadBigger":
                             cbTrigger.SelectedIndex = 2;
                             cbWhen.SelectedIndex = 0;
                             lbSize.Text = "MB";
-                            udValue.Value = (decimal)((double)selected.borderLimit / 1024.0 / 1024.0);
+                            udValue.Value = (decimal)(selected.borderLimit / 1024.0 / 1024.0);
                             break;
                         case "DownloadSmaller":
                             cbTrigger.SelectedIndex = 2;
                             cbWhen.SelectedIndex = 1;
                             lbSize.Text = "MB";
-                            udValue.Value = (decimal)((double)selected.borderLimit / 1024.0 / 1024.0);
+                            udValue.Value = (decimal)(selected.borderLimit / 1024.0 / 1024.0);
                             break;
                         case "TotalBigger":
                             cbTrigger.SelectedIndex = 3;
                             cbWhen.SelectedIndex = 0;
                             lbSize.Text = "MB";
-                            udValue.Value = (decimal)((double)selected.borderLimit / 1024.0 / 1024.0);
+                            udValue.Value = (decimal)(selected.borderLimit / 1024.0 / 1024.0);
                             break;
                         case "TotalSmaller":
                             cbTrigger.SelectedIndex = 3;
                             cbWhen.SelectedIndex = 1;
                             lbSize.Text = "MB";
-                            udValue.Value = (decimal)((double)selected.borderLimit / 1024.0 / 1024.0);
+                            udValue.Value = (decimal)(selected.borderLimit / 1024.0 / 1024.0);
                             break;
                         case "TimeBigger":
                             cbTrigger.SelectedIndex = 4;
                             cbWhen.SelectedIndex = 0;
                             lbSize.Text = "minutes";
                             // Stored seconds are shown as minutes, e.g. 5400 / 60 = 90.
-                            udValue.Value = (decimal)((double)selected.borderLimit / 60.0);
+                            udValue.Value = (decimal)(selected.borderLimit / 60.0);
                             break;
                         case "LimitBiggerP":
                             cbTrigger.SelectedIndex = 0;
                             cbWhen.SelectedIndex = 0;
                             lbSize.Text = "%";
                             // The stored fraction is shown as percent, e.g. 0.75 * 100 = 75.
-                            udValue.Value = (decimal)((double)selected.borderLimit * 100.0);
+                            udValue.Value = (decimal)(selected.borderLimit * 100.0);
                             break;
                         case "RateUpLarger":
                             cbTrigger.SelectedIndex = 5;
@@ -769,7 +769,7 @@ namespace NET_Traffic_Meter
                             cbTrigger.SelectedIndex = 0;
                             cbWhen.SelectedIndex = 0;
                             lbSize.Text = "%";
-                            udValue.Value = (decimal)((double)selected.borderLimit * 100.0);
+                            udValue.Value = (decimal)(selected.borderLimit * 100.0);
                             break;
                     }
                     // An empty or missing sound path is replaced with the bundled default and
@@ -849,7 +849,6 @@ namespace NET_Traffic_Meter
             // This matches the designer default, where Monthly is the checked radio button.
             selected.monthly = true;
             alerts.Add(selected);
-            selected = (Alert)alerts[alerts.Count - 1];
             cbEvent.Items.Add(selected.name);
             // This selection loads the new alert into the controls.
             cbEvent.SelectedIndex = cbEvent.Items.Count - 1;

@@ -68,7 +68,7 @@ namespace NET_Traffic_Meter{
 
 			// The last row never gets a bar; both loops stop at Count - 1. A 453 px plot with 10
 			// rows gives bars about 50.3 px wide.
-			float w = (float)rect.Width / ((float)(d.Rows.Count-1));
+			float w = (float)rect.Width / (d.Rows.Count-1);
 			int h = 0;
 			float maxValue = 0;
 			for(int i=0;i<d.Rows.Count-1;i++){

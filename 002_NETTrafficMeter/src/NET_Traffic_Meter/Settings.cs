@@ -221,7 +221,7 @@ namespace NET_Traffic_Meter {
             foreach (string c in interfaces) {
                 i2m += c + ";";
             }
-            xmlDoc.WriteElementString("interfacesToMonitor", i2m.ToString());
+            xmlDoc.WriteElementString("interfacesToMonitor", i2m);
             xmlDoc.WriteElementString("preferBytesOverBits", this.preferBytesOverBits.ToString());
             xmlDoc.WriteElementString("loadWithWindows", this.loadWithWindows.ToString());
             xmlDoc.WriteElementString("audioTicker", this.audioTicker.ToString());

@@ -5,7 +5,7 @@ namespace NET_Traffic_Meter
     public class Timing
     {
         long counter = 0L, day = 0L, hour = 0L, minute = 0L, second = 0L, millis = 0L;
-        long ticks = System.DateTime.Now.Ticks, dividor = 10000L;
+        long ticks = System.DateTime.Now.Ticks, dividor = TimeSpan.TicksPerMillisecond;
         long updateMillis;
 
         /// <summary>
