@@ -114,8 +114,7 @@ namespace SQL_Live_Update
 		public static void Main()
 		{
 		    // Builds the form with a null host so the plugin can be tried without the monitoring
-		    // application; Starter s is never used.
-		    Starter s = new Starter();
+		    // application.
 				Form1 t1 = new Form1(null);
 				t1.Show();
 		    t1.Visible = false;
