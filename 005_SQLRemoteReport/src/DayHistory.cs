@@ -213,16 +213,13 @@ namespace SQL_Remote_Report
 			xmlDoc.WriteElementString("download", this.download.ToString());
 			xmlDoc.WriteElementString("timeConnected", this.timeConnected.ToString());
 			xmlDoc.WriteStartElement("ports");
-				{
-					int i;
-					for (i = 0; (i < this.ports.Count); i=(i + 1))
-					{
-						// Writes each port directly followed by its count, the order loadPorts
-						// relies on to rebuild both lists.
-						xmlDoc.WriteElementString("port", ("" + ((int)(this.ports[i]))));
-						xmlDoc.WriteElementString("count", ("" + ((long)(this.counts[i]))));
-					}
-				}
+			for (int i = 0; i < this.ports.Count; i++)
+			{
+				// Writes each port directly followed by its count, the order loadPorts
+				// relies on to rebuild both lists.
+				xmlDoc.WriteElementString("port", "" + (int)this.ports[i]);
+				xmlDoc.WriteElementString("count", "" + (long)this.counts[i]);
+			}
 			xmlDoc.WriteEndElement();
 		}
 	}

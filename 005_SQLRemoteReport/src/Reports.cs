@@ -46,15 +46,15 @@ namespace SQL_Remote_Report
         private System.Windows.Forms.DataGrid ugToday;
         private System.Windows.Forms.ToolTip toolTip1;
         /// <summary>
-        /// These are parallel per-day lists for the volume chart. la holds the used fraction capped
-        /// at 1, lab the day number as text, lac the long date on the first of a month or a blank,
-        /// and lad the allowance fraction. updateCharts fills all four together and DrawChart reads
-        /// them by one index.
+        /// These are parallel per-day lists for the volume chart. volumeUsed holds the used fraction
+        /// capped at 1, dayNumbers the day number as text, monthLabels the long date on the first of
+        /// a month or a blank, and volumeAllowed the allowance fraction. updateCharts fills all four
+        /// together and DrawChart reads them by one index.
         /// </summary>
-        private System.Collections.ArrayList la = new ArrayList();
-        private System.Collections.ArrayList lab = new ArrayList();
-        private System.Collections.ArrayList lac = new ArrayList();
-        private System.Collections.ArrayList lad = new ArrayList();
+        private System.Collections.ArrayList volumeUsed = new ArrayList();
+        private System.Collections.ArrayList dayNumbers = new ArrayList();
+        private System.Collections.ArrayList monthLabels = new ArrayList();
+        private System.Collections.ArrayList volumeAllowed = new ArrayList();
         private bool BoBits;
         private System.Windows.Forms.Timer timer1;
         private System.Windows.Forms.Panel panel5;
@@ -443,7 +443,7 @@ namespace SQL_Remote_Report
             // timeConnected is in seconds. A DateTime built from seconds × 10,000,000 ticks of 100
             // ns counts from 1 January of year 1, so its time of day is the duration modulo 24
             // hours.
-            DateTime today = new DateTime(hist.historyGetToday().timeConnected * 10000000);
+            DateTime today = new DateTime(hist.historyGetToday().timeConnected * TimeSpan.TicksPerSecond);
             itt = new String[4] {"Connected time", null, null, today.ToLongTimeString()};
             dt.Rows.Add(itt);
 
@@ -497,15 +497,15 @@ namespace SQL_Remote_Report
                     totd += day.download;
                     totud += day.upload + day.download;
                     conne += day.timeConnected;
-                    String[] itr = new String[5] { day.date.Day + "/" + day.date.Month + "/" + day.date.Year, roundNum(day.upload), roundNum(day.download), roundNum(day.upload + day.download), new DateTime(day.timeConnected * 10000000).ToLongTimeString() };
+                    String[] itr = new String[5] { day.date.Day + "/" + day.date.Month + "/" + day.date.Year, roundNum(day.upload), roundNum(day.download), roundNum(day.upload + day.download), new DateTime(day.timeConnected * TimeSpan.TicksPerSecond).ToLongTimeString() };
                     dtm.Rows.Add(itr);
                 }
             }
 
             // Totals can exceed a day, so Day − 1 supplies the whole days. For example, 90,000
             // seconds is day 2 at 01:00:00, shown as "1d" followed by 1:00:00.
-            String[] itrr = new String[5] { "Total", roundNum(totu), roundNum(totd), roundNum(totud), (new System.DateTime(conne * 10000000).Day - 1) + "d " + new DateTime(conne * 10000000).ToLongTimeString() };
-            dtm.Rows.Add(itrr);
+            String[] dailyTotal = new String[5] { "Total", roundNum(totu), roundNum(totd), roundNum(totud), (new System.DateTime(conne * TimeSpan.TicksPerSecond).Day - 1) + "d " + new DateTime(conne * TimeSpan.TicksPerSecond).ToLongTimeString() };
+            dtm.Rows.Add(dailyTotal);
             // The same total fields are reused by the Weekly and Monthly sections, so they are
             // reset after each Total row.
             totu = 0;
@@ -583,7 +583,7 @@ namespace SQL_Remote_Report
                             // in the Total row.
                             if (connect > 0)
                             {
-                                DateTime weekTime = new DateTime(connect * 10000000);
+                                DateTime weekTime = new DateTime(connect * TimeSpan.TicksPerSecond);
                                 // Hours here include whole days: 90,000 seconds gives 1 + 1×24 =
                                 // 25 hours. It prints as 25:0:0 because minutes and seconds are
                                 // not padded.
@@ -599,8 +599,8 @@ namespace SQL_Remote_Report
 
             }
 
-            String[] itrrr = new String[5] { "Total", roundNum(totu), roundNum(totd), roundNum(totud), (new System.DateTime(conne * 10000000).Day - 1) + "d " + new DateTime(conne * 10000000).ToLongTimeString() };
-            dtt.Rows.Add(itrrr);
+            String[] weeklyTotal = new String[5] { "Total", roundNum(totu), roundNum(totd), roundNum(totud), (new System.DateTime(conne * TimeSpan.TicksPerSecond).Day - 1) + "d " + new DateTime(conne * TimeSpan.TicksPerSecond).ToLongTimeString() };
+            dtt.Rows.Add(weeklyTotal);
             totu = 0;
             totd = 0;
             totud = 0;
@@ -653,7 +653,7 @@ namespace SQL_Remote_Report
 
                 if (connect > 0)
                 {
-                    DateTime weekTime = new DateTime(connect * 10000000);
+                    DateTime weekTime = new DateTime(connect * TimeSpan.TicksPerSecond);
                         String[] itr = new String[5] { loopStart.Year + "/" + loopStart.Month, roundNum(totalu), roundNum(totald), roundNum(totalu + totald), (weekTime.Hour + (weekTime.Day - 1) * 24) + ":" + weekTime.Minute + ":" + weekTime.Second };
                     dty.Rows.Add(itr);
                             
@@ -669,8 +669,8 @@ namespace SQL_Remote_Report
                     break;
                 loopStart = loopStart.AddMonths(1);
                         }
-            String[] itrrrr = new String[5] { "Total", roundNum(totu), roundNum(totd), roundNum(totud), (new System.DateTime(conne * 10000000).Day - 1) + "d " + new DateTime(conne * 10000000).ToLongTimeString() };
-            dty.Rows.Add(itrrrr);
+            String[] monthlyTotal = new String[5] { "Total", roundNum(totu), roundNum(totd), roundNum(totud), (new System.DateTime(conne * TimeSpan.TicksPerSecond).Day - 1) + "d " + new DateTime(conne * TimeSpan.TicksPerSecond).ToLongTimeString() };
+            dty.Rows.Add(monthlyTotal);
             totu = 0;
             totd = 0;
             totud = 0;
@@ -716,10 +716,10 @@ namespace SQL_Remote_Report
             else
                 loopStart = DateTime.Now.AddMonths(-1);
             DateTime endTime = loopStart.AddDays(1);
-            la.Clear();
-            lab.Clear();
-            lac.Clear();
-            lad.Clear();
+            volumeUsed.Clear();
+            dayNumbers.Clear();
+            monthLabels.Clear();
+            volumeAllowed.Clear();
 
             float x = 0;
             float used = 0;
@@ -750,7 +750,6 @@ namespace SQL_Remote_Report
             DateTime beginChecking = endTime.AddMonths(-1);
             if (stat.limitType == "Month")
             {
-                int tme = 0;
                 while(endTime.Ticks > beginChecking.Ticks){
                     if (hist.historyGet(beginChecking) != null)
                     {
@@ -776,12 +775,10 @@ namespace SQL_Remote_Report
                         used += vc2;
                     }
                     beginChecking = beginChecking.AddDays(1);
-                    tme++;
                 }
             }
-            int a = 0;
-            // Each day from endTime up to now adds one entry to each of la, lab, lac and lad. This
-            // keeps the four lists index-aligned for DrawChart.
+            // Each day from endTime up to now adds one entry to each of volumeUsed, dayNumbers,
+            // monthLabels and volumeAllowed. This keeps the four lists index-aligned for DrawChart.
             while (endTime.Ticks <= now.Ticks)
             {
                 if (hist.historyGet(endTime) != null)
@@ -807,9 +804,9 @@ namespace SQL_Remote_Report
                 // Bars are capped at 100% of the limit, while cur keeps the uncapped value for the
                 // label below.
                 if (used > 1f)
-                    la.Add(1f);
+                    volumeUsed.Add(1f);
                 else
-                    la.Add(used);
+                    volumeUsed.Add(used);
                 cur = used;
                 // Week mode keeps days at 7; other modes use the length of the month containing
                 // endTime.
@@ -825,14 +822,13 @@ namespace SQL_Remote_Report
                 if (x > 1f)
                     x = 1f;
                 cur2 = x;
-                lad.Add(x);
-                lab.Add("" + endTime.Day);
+                volumeAllowed.Add(x);
+                dayNumbers.Add("" + endTime.Day);
                 if (endTime.Day == 1)
-                    lac.Add(endTime.ToLongDateString());
+                    monthLabels.Add(endTime.ToLongDateString());
                 else
-                    lac.Add(" ");
+                    monthLabels.Add(" ");
                 endTime = endTime.AddDays(1);
-                a++;
             }
 
             // hist.limitGetFree is multiplied by limitSize here, so it is used as a fraction of
@@ -1677,53 +1673,53 @@ namespace SQL_Remote_Report
             }
 
             // One bar per day entry. With no entries the loop below stops at its first check.
-            float widthbars = ((float)WChart / (float) la.Count);
+            float widthbars = ((float)WChart / (float) volumeUsed.Count);
             int pik = 0;
             float linePyX = 0;
             
             while (linePyX < WChart)
             {
-                if (pik >= la.Count)
+                if (pik >= volumeUsed.Count)
                     break;
 
-				// The allowance (lad) is drawn first as a translucent bar, then usage (la) over
-				// it. The +1 keeps a zero value visible as a 1 px bar.
+				// The allowance (volumeAllowed) is drawn first as a translucent bar, then usage
+				// (volumeUsed) over it. The +1 keeps a zero value visible as a 1 px bar.
 				g.FillRectangle(lca, (float) X + linePyX,
-								(float) ((int) (Y + HChart - Math.Round(HChart * (float) lad[pik])) + 1),
+								(float) ((int) (Y + HChart - Math.Round(HChart * (float) volumeAllowed[pik])) + 1),
 								widthbars,
-								(float) ((int) Math.Round(HChart * (float) lad[pik])) + 1);
+								(float) ((int) Math.Round(HChart * (float) volumeAllowed[pik])) + 1);
 				g.FillRectangle(uca, (float) X + linePyX,
-								(float) ((int) (Y + HChart - Math.Round(HChart * (float) la[pik])) + 1),
+								(float) ((int) (Y + HChart - Math.Round(HChart * (float) volumeUsed[pik])) + 1),
 								widthbars,
-								(float) ((int) Math.Round(HChart * (float) la[pik])) + 1);
+								(float) ((int) Math.Round(HChart * (float) volumeUsed[pik])) + 1);
 
                 // Where usage exceeds a nonzero allowance, the excess at the top of the bar is
                 // overdrawn with the upcb gradient.
-                if ((float)lad[pik] < (float)la[pik] && (float)lad[pik] > 0){
-                    float fr = (float)la[pik] - (float)lad[pik];
+                if ((float)volumeAllowed[pik] < (float)volumeUsed[pik] && (float)volumeAllowed[pik] > 0){
+                    float fr = (float)volumeUsed[pik] - (float)volumeAllowed[pik];
 					g.FillRectangle(upcb, (float) X + linePyX,
-									(float) ((int) Math.Round(Y + HChart - HChart * (float) la[pik])) + 1,
+									(float) ((int) Math.Round(Y + HChart - HChart * (float) volumeUsed[pik])) + 1,
 									widthbars,
 									(float) ((int) Math.Round(HChart * fr)) + 1);
 				}
                 // The first of a month gets a border-coloured line reaching into the label rows;
                 // other days get a grid line.
-                if ((String)lab[pik] == "1")
+                if ((String)dayNumbers[pik] == "1")
 					g.DrawLine(brdr, new Point(X + (int) linePyX, Y),
 							   new Point(X + (int) linePyX, Y + HChart + 20));
 				else
 					g.DrawLine(gridPen, new Point(X + (int) linePyX, Y),
 							   new Point(X + (int) linePyX, Y + HChart));
 
-                // lab must hold plain day numbers for Int32.Parse. Today's number is drawn in
-                // white.
-                if (Int32.Parse((String)lab[pik]) == DateTime.Now.Day)
-					g.DrawString((String) lab[pik], tabPage5.Font, brd, X + linePyX,
+                // dayNumbers must hold plain day numbers for Int32.Parse. Today's number is drawn
+                // in white.
+                if (Int32.Parse((String)dayNumbers[pik]) == DateTime.Now.Day)
+					g.DrawString((String) dayNumbers[pik], tabPage5.Font, brd, X + linePyX,
 								 Y + HChart + 2);
 				else
-					g.DrawString((String) lab[pik], tabPage5.Font, uca, X + linePyX,
+					g.DrawString((String) dayNumbers[pik], tabPage5.Font, uca, X + linePyX,
 								 Y + HChart + 2);
-				g.DrawString((String) lac[pik], tabPage5.Font, uca, X + linePyX,
+				g.DrawString((String) monthLabels[pik], tabPage5.Font, uca, X + linePyX,
 						 Y + HChart + 2 + 10);
 				pik++;
                 linePyX += widthbars;
@@ -1895,7 +1891,7 @@ namespace SQL_Remote_Report
         private String RemoveForm(String inp)
         {
             String tx;
-            String reye = inp;
+            String result = inp;
             inp.Replace(",", ".");
 
             // Sizes become kilobytes: "1.5 MB" gives 1536, "2 GB" gives 2097152 and "512 B" gives
@@ -1905,29 +1901,29 @@ namespace SQL_Remote_Report
             if (inp.IndexOf("Bits") >= 0)
             {
                 tx = inp.Split(' ')[0];
-                reye = "" + (float)(double.Parse(tx) * Math.Pow(1000, "KMG".IndexOf(inp.Split(' ')[1][0]) + 1) / 8 / 1024);
+                result = "" + (float)(double.Parse(tx) * Math.Pow(1000, "KMG".IndexOf(inp.Split(' ')[1][0]) + 1) / 8 / 1024);
             }
             else if (inp.IndexOf("MB") >= 0)
             {
                 tx = inp.Split(' ')[0];
-                reye = "" + (float.Parse(tx) * 1024);
+                result = "" + (float.Parse(tx) * 1024);
             }
             else if (inp.IndexOf("KB") >= 0)
             {
                 tx = inp.Split(' ')[0];
-                reye = "" + (float.Parse(tx));
+                result = "" + (float.Parse(tx));
             }
             else if (inp.IndexOf("GB") >= 0)
             {
                 tx = inp.Split(' ')[0];
-                reye = "" + (float.Parse(tx) * 1024 * 1024);
+                result = "" + (float.Parse(tx) * 1024 * 1024);
             }
             else if (inp.IndexOf(" B") >= 0)
             {
                 tx = inp.Split(' ')[0];
-                reye = "" + (float.Parse(tx) / 1024);
+                result = "" + (float.Parse(tx) / 1024);
             }
-            return reye;
+            return result;
         }
 		#endregion
 
